@@ -1,7 +1,6 @@
 using System.Net.WebSockets;
 using MelriTro;
 using MelriTro.Home;
-using MelriTro.Json;
 using MelriTro.Single;
 using MelriTro.Util;
 using UnityEngine;

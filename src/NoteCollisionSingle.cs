@@ -1,7 +1,6 @@
 using MelriTro;
 using MelriTro.Single;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Task = System.Threading.Tasks.Task;
 
 public class NoteCollisionSingle : MonoBehaviour {

@@ -8,7 +8,6 @@ using DG.Tweening;
 using System.Text.RegularExpressions;
 using MelriTro.Bean;
 using MelriTro.DrawSymbol;
-using MelriTro.Bll;
 
 namespace MelriTro.Single
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using MelriTro.Http;
 using MelriTro.Bean;
-using MelriTro.Bll;
 using MelriTro.DrawSymbol;
 
 namespace MelriTro.Single

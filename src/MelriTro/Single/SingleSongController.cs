@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MelriTro.CacheData;
 using MelriTro.DrawSymbol;
-using MelriTro.XMLParse;
 using LitJson;
 using MelriTro.Home;
 using UnityEngine;
