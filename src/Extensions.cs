@@ -20,11 +20,11 @@ public static class Extensions {
         //数据开始位置
         var fs = fromStart;
         //数据结束位置
-        var fe = fromStart + length;
+        var fe = fromStart + length - 1;
         //需要存放到新数组的开始位置
         var ts = toStart;
         //需要存放到新数组的结束位置
-        var te = toStart + length;
+        var te = toStart + length - 1;
         if (fs < 0) {
             ts -= fs;
             fs = 0;
