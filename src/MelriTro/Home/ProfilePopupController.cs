@@ -237,12 +237,11 @@ namespace MelriTro.Home
 		}
 
 		/// <summary>
-		/// The second option writes singleShowNoteType rather than profileShowReportType, which is
-		/// the key ChangeBox1 writes.
+		/// The second option writes profileShowReportType, the key ChangeBox1 writes.
 		/// </summary>
 		public void ChangeBox2()
 		{
-			CacheUserParameter.Instance.setSingleShowNoteType(2);
+			CacheUserParameter.Instance.setProfileShowReportType(2);
 			optionBoxIndex = 2;
 			initProfileReport();
 		}

@@ -69,12 +69,11 @@ namespace MelriTro.Home
 
 		public void confirmPopup()
 		{
-			// Amount is always saved as 1, whatever sliderAmount shows. The audio source is saved
-			// only for a radio that is on.
+			// The audio source is saved only for a radio that is on.
 			CommonParamsSingle.GetInstance().IsPause = false;
 			CacheUserParameter.Instance.setSingleSpeed((int)sliderSpeed.value);
 			CacheUserParameter.Instance.setSingleCurrentLevel((int)sliderLevel.value);
-			CacheUserParameter.Instance.setSingleAmount(1);
+			CacheUserParameter.Instance.setSingleAmount((int)sliderAmount.value);
 			sliderMusic.GetComponent<MusicManager>().SwitchMusic();
 			sliderSounds.GetComponent<SoundManager>().SwitchSound();
 			if (radio1.isOn)

@@ -13,7 +13,7 @@ namespace MelriTro.Http
     /// </summary>
     public class UnityNetworkManager : MonoBehaviour
     {
-        static string serverBaseUrl = "http://203.0.113.10:8181/melritroapi/";
+        static string serverBaseUrl = Environment.GetEnvironmentVariable("MELRITRO_SERVER_URL") ?? "http://203.0.113.10:8181/melritroapi/";
 
         private static UnityNetworkManager instance;
 
