@@ -130,6 +130,7 @@ namespace MelriTro
                 ssdk = this.gameObject.GetComponent<ShareSDK>();
                 //用户授权事件回调委托赋值
                 ssdk.showUserHandler = GetUserInfoAppleResultHandler;
+                ssdk.GetUserInfo(PlatformType.AppleAccount);
             }
             else
             {
