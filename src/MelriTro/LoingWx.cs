@@ -67,10 +67,11 @@ namespace MelriTro
         public void setUserInfoToUI()
         {
             // The login button is found by its full hierarchy path, so renaming or moving it under
-            // the Canvas breaks this lookup.
+            // the Canvas breaks this lookup. On the refresh after login it is already hidden.
             userAgreementText.SetActive(false);
             // 关闭登录按钮
-            GameObject.Find("Canvas/Login Button/Wx Login Button").gameObject.SetActive(false);
+            GameObject wxLoginButton = GameObject.Find("Canvas/Login Button/Wx Login Button");
+            if (wxLoginButton != null) wxLoginButton.SetActive(false);
             // 名称设置
             nameText.GetComponent<Text>().text = CacheDataUser.Instance.getNickName();
             string headUrl = CacheDataUser.Instance.getHeadImgUrl();

@@ -201,6 +201,11 @@ namespace MelriTro.Single
                     singleBean.RightNote = _commonParamsST.RightNumber;
                     singleBean.ErrorNote = _commonParamsST.ErrorNumber;
                     singleBean.PlayDate = System.DateTime.Now;
+                    // 得到一颗星就解锁下一关
+                    if (_commonParamsST.RightNumber >= _commonParamsST.StarNumber1 && CacheUserParameter.Instance.getSingleMaxLevel() <= CacheUserParameter.Instance.getSingleCurrentLevel())
+                    {
+                        CacheUserParameter.Instance.setSingleMaxLevel(CacheUserParameter.Instance.getSingleCurrentLevel() + 1);
+                    }
 
                     SingleHttp singleHandler = new SingleHttp();
                     // When not logged in the result is both sent anonymously and queued; when
