@@ -234,7 +234,7 @@ namespace MelriTro.Player
         static void Single()
         {
             N(null, "Main Camera", typeof(ShakeCamera)).GetComponent<ShakeCamera>().enabled = false;
-            N(null, "BackgroundMusic", typeof(AudioSource)).GetComponent<AudioSource>().Play();
+            N(null, "BackgroundMusic", typeof(AudioSource), typeof(MusicManager), typeof(SoundManager)).GetComponent<AudioSource>().Play();
             // 画布缩放0.01：音符每秒下落 speed*0.3 世界单位，即 speed*30 画布单位
             var canvas = N(null, "Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(AudioSource));
             canvas.transform.localScale = new Vector3(0.01f, 0.01f, 1);
