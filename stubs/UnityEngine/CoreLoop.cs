@@ -20,7 +20,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; set; }
-        public float progress { get; set; }
     }
 
     public class Coroutine : YieldInstruction
@@ -85,19 +84,12 @@ namespace UnityEngine
         /// <summary>停止本组件所有以该名字启动的协程，包括正在调用它的那个</summary>
         public void StopCoroutine(string methodName)
         {
-            foreach (var c in EngineHost.routines.Where(c => c.owner == this && c.name == methodName).ToList()) c.done = true;
-            EngineHost.routines.RemoveAll(c => c.done);
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (var c in EngineHost.routines.Where(c => c.owner == this)) c.done = true;
+            foreach (var c in EngineHost.routines.Where(c => c.owner == this && c.name == methodName)) c.done = true;
             EngineHost.routines.RemoveAll(c => c.done);
         }
 
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.mb == this && i.name == methodName);
-        public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.mb == this);
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => i.mb == this && i.name == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -120,12 +112,11 @@ namespace UnityEngine
         static bool building;
         static int logRead;
         internal static int? pendingScene;
-        internal static Scene active = new Scene { buildIndex = -1, name = "" };
+        internal static int active = -1;
 
         /// <summary>print、Debug.Log、OpenURL、剪贴板、安装等输出的每一行</summary>
         public static readonly List<string> Log = new List<string>();
-        /// <summary>已运行的帧数；Time.time = Frame * 0.02</summary>
-        public static int Frame { get; private set; }
+        internal static int Frame;
 
         public static void RegisterScene(int index, string name, Action build) => scenes[index] = (name, build);
         public static void RegisterPrefab(string resourcePath, GameObject prefab) => prefabs[resourcePath] = prefab;
@@ -135,8 +126,8 @@ namespace UnityEngine
         /// <summary>新建预制体模板：不属于场景，不会被查找到，也不收到任何消息；挂在它下面的子物体同样如此</summary>
         public static GameObject NewPrefab(string name) => new GameObject(name) { template = true };
 
-        /// <summary>运行 build 时推迟 Awake，结束后再唤醒所有激活的物体（像加载场景一样）</summary>
-        public static void Build(Action build)
+        // 构建场景时推迟 Awake，构建完再唤醒所有激活的物体
+        static void Build(Action build)
         {
             building = true;
             try { build(); }
@@ -149,7 +140,7 @@ namespace UnityEngine
         {
             pendingScene = null;
             foreach (var g in objs.Where(g => g.transform.parent == null && !g.template && !g.keep).ToList()) Kill(g);
-            active = new Scene { buildIndex = index, name = scenes[index].name };
+            active = index;
             Build(scenes[index].build);
         }
 
@@ -210,7 +201,7 @@ namespace UnityEngine
             Physics2D.touching.Clear();
             Frame = logRead = 0;
             pendingScene = null;
-            active = new Scene { buildIndex = -1, name = "" };
+            active = -1;
             ResetPeriphery();
         }
         static partial void ResetPeriphery();

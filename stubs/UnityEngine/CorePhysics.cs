@@ -10,34 +10,29 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public float gravityScale = 1;
-        public bool isKinematic;
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
-        internal virtual Vector2 Size => Vector2.zero;
+        internal virtual Vector2 Size => default;
     }
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal override Vector2 Size => size;
     }
 
     public class CapsuleCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         public CapsuleDirection2D direction;
         internal override Vector2 Size => size;
     }
 
-    public class Collision2D
-    {
-        public Collider2D collider;
-        public GameObject gameObject => collider.gameObject;
-    }
+    public class Collision2D { }
 
     public static class Physics2D
     {

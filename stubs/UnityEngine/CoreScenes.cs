@@ -6,14 +6,13 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
+        public int buildIndex;
     }
 
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => EngineHost.pendingScene = sceneBuildIndex;
         public static void LoadScene(string sceneName) => LoadScene(EngineHost.scenes.First(s => s.Value.name == sceneName).Key);
-        public static Scene GetActiveScene() => EngineHost.active;
+        public static Scene GetActiveScene() => new Scene { buildIndex = EngineHost.active };
     }
 }

@@ -11,8 +11,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
+        public Quaternion rotation = Quaternion.identity;
 
         public Transform parent { get => _parent; set => SetParent(value); }
         public Transform root => _parent == null ? this : _parent.root;
@@ -64,14 +63,13 @@ namespace UnityEngine
         {
             localPosition = s.localPosition;
             localScale = s.localScale;
-            localRotation = s.localRotation;
+            rotation = s.rotation;
         }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 anchorMin, anchorMax, sizeDelta, pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 
         internal override void CopyFrom(Transform s)
         {

@@ -29,7 +29,6 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void Start() { }
         public virtual bool IsActive() => isActiveAndEnabled;
     }
