@@ -1,4 +1,4 @@
-// Stand-in for the device: the microphone reads the WAV file named by MELRITRO_MIC_WAV (no such
+// Stand-in for the device: the microphone reads, over and over, the WAV file named by MELRITRO_MIC_WAV (no such
 // file, no device), and the Java bridge gives the activity of com.unity3d.player.UnityPlayer
 // (audioRecordStart, runRecord, audioRecordStop, InstallApk).
 using System;
@@ -25,7 +25,7 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName) => (T)(object)new Activity();
     }
 
-    /// <summary>currentActivity：录音从 WAV 文件取单声道样本，每次 runRecord 给 1024 个</summary>
+    /// <summary>currentActivity：录音从 WAV 文件循环取单声道样本，每次 runRecord 给 1024 个</summary>
     class Activity : AndroidJavaObject
     {
         float[] wav;
@@ -40,7 +40,9 @@ namespace UnityEngine
                 case "audioRecordStop": wav = null; break;
                 case "InstallApk": EngineHost.Log.Add("InstallApk " + args[0]); break;
                 case "runRecord":
-                    if (wav == null || pos >= wav.Length) break;
+                    if (wav == null || wav.Length == 0) break;
+                    // 文件放完从头再听：像一直在弹
+                    if (pos >= wav.Length) pos = 0;
                     var s = new float[1024];
                     Array.Copy(wav, pos, s, 0, Math.Min(1024, wav.Length - pos));
                     pos += 1024;
