@@ -17,7 +17,7 @@ namespace MelriTro.Player
     /// </summary>
     public static class Scenes
     {
-        static GameObject message, profile, row, feedback, privacy, settings, pause, result;
+        static GameObject message, profile, row, feedback, privacy, settings, help, pause, result;
 
         public static void Register()
         {
@@ -178,6 +178,11 @@ namespace MelriTro.Player
             B(settings, "Confirm Button", sp, "confirmPopup");
             B(settings, "Close Button", popup, "Close");
 
+            // 单音说明
+            help = EngineHost.NewPrefab("SingleHelpPopup");
+            T(help, "Help Text", "音符气球落下时，按下对应的琴键把它打爆。");
+            B(help, "Close Button", help.AddComponent<Popup>(), "Close");
+
             // 暂停：继续关闭弹框并继续计时
             pause = EngineHost.NewPrefab("PausePopup");
             B(pause, "Continue Button", pause.AddComponent<Popup>(), "Close");
@@ -258,6 +263,9 @@ namespace MelriTro.Player
             var set = N(top, "Settings Button");
             Opener(set, settings);
             set.AddComponent<Button>().onClick.AddPersistentListener(set.AddComponent<OtherButtionEvent>(), "OpenPopupSetPauseBool");
+            var helpButton = N(top, "Help Button");
+            Opener(helpButton, help);
+            helpButton.AddComponent<Button>().onClick.AddPersistentListener(helpButton.AddComponent<OtherButtionEvent>(), "OpenPopupSetPauseBool");
             var pauseButton = B(top, "Pause Button", play, "setPause");
             pauseButton.GetComponent<Button>().onClick.AddPersistentListener(Opener(pauseButton, pause), "OpenPopup");
 

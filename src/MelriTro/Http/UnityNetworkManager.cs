@@ -13,6 +13,7 @@ namespace MelriTro.Http
     /// </summary>
     public class UnityNetworkManager : MonoBehaviour
     {
+        // 设置 MELRITRO_SERVER_URL 时连这台机器上的服务器
         static string serverBaseUrl = Environment.GetEnvironmentVariable("MELRITRO_SERVER_URL") ?? "http://203.0.113.10:8181/melritroapi/";
 
         private static UnityNetworkManager instance;
