@@ -291,7 +291,9 @@ namespace MelriTro.Player
             hs.historyText = T(history, "History Text").gameObject;
             play.historyHighestStars = history;
 
-            var playButton = B(canvas, "Play Button", play, "StartButton");
+            // 开始按钮按下0.1秒后才触发（AnimatedButton）
+            var playButton = N(canvas, "Play Button", typeof(Animator));
+            playButton.AddComponent<AnimatedButton>().onClick.AddPersistentListener(play, "StartButton");
             var songButton = B(canvas, "Song Button", play, "set_enabled", false);
             var click = songButton.GetComponent<Button>().onClick;
             click.AddPersistentListener(song, "set_enabled", true);
