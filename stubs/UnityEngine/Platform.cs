@@ -10,7 +10,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    /// <summary>每次修改都写入文件；数据目录变化时重新读取</summary>
+    /// <summary>Save 时写入文件；数据目录变化时重新读取</summary>
     public static class PlayerPrefs
     {
         static string dir;
@@ -31,11 +31,15 @@ namespace UnityEngine
         }
         /// <summary>宿主用：丢掉内存中的值，下次使用时重新读文件</summary>
         public static void Reload() => d = null;
-        public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(D));
-        static void Set(string k, string v) { D[k] = v; Save(); }
+        public static void Save()
+        {
+            var data = D;
+            File.WriteAllText(F, JsonSerializer.Serialize(data));
+        }
+        static void Set(string k, string v) => D[k] = v;
         public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
+        public static void DeleteKey(string key) => D.Remove(key);
+        public static void DeleteAll() => D.Clear();
         public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => int.TryParse(GetString(key, null), out var v) ? v : defaultValue;
