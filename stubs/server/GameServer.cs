@@ -56,16 +56,15 @@ public sealed class GameServer : IDisposable
             // 缺少必填参数时返回其名
             string Miss(params string[] k) => k.FirstOrDefault(x => F(x) == null);
             object Need(Func<object> f, params string[] k) => Miss(k) is string m ? No("缺少参数" + m) : f();
-            object AddRound(string member)
+            object AddRound(string member) => Need(() =>
             {
-                if (Miss("playType", "level", "score", "combo", "rightNote", "errorNote", "playDate") is string m) return No("缺少参数" + m);
                 if (!int.TryParse(F("level"), out int l) | !int.TryParse(F("score"), out int s) | !int.TryParse(F("combo"), out int c)
                     | !int.TryParse(F("rightNote"), out int r) | !int.TryParse(F("errorNote"), out int e)
                     | !DateTime.TryParseExact(F("playDate"), "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, 0, out DateTime d))
                     return No("参数格式错误");
                 rounds.Add(new Round(member, l, s, c, r, e, d));
                 return Ok(null);
-            }
+            }, "playType", "level", "score", "combo", "rightNote", "errorNote", "playDate");
             string route = (i = p.IndexOf("/dpapi/")) < 0 ? "" : p[(i + 7)..];
             string token = ctx.Request.Headers["X-Access-Token"].ToString();
             object answer;
