@@ -80,8 +80,11 @@ namespace MelriTro.Player
                 if (g.GetComponent<Button>() != null) s.Add("[button]");
                 if (g.GetComponent<Toggle>() is Toggle tg) s.Add(tg.isOn ? "[on]" : "[off]");
                 if (g.GetComponent<Slider>() is Slider sl) s.Add("[slider " + sl.value + "]");
-                if (g.GetComponent<Image>() is Image im && im.fillAmount < 1) s.Add("[fill " + im.fillAmount.ToString("0.00") + "]");
-                if (g.GetComponent<Image>() is Image im2 && im2.sprite) s.Add("[sprite " + (im2.sprite.name ?? im2.sprite.texture?.width + "x" + im2.sprite.texture?.height) + "]");
+                if (g.GetComponent<Image>() is Image im)
+                {
+                    if (im.fillAmount < 1) s.Add("[fill " + im.fillAmount.ToString("0.00") + "]");
+                    if (im.sprite) s.Add("[sprite " + (im.sprite.name ?? im.sprite.texture?.width + "x" + im.sprite.texture?.height) + "]");
+                }
                 if (g.GetComponent<Animator>() is Animator an && an.State != "") s.Add("[" + an.State + "]");
                 if (g.GetComponent<Popup>() != null) s.Add("[popup]");
                 if (s.Count > 1) output.WriteLine(string.Join(" ", s));
