@@ -54,6 +54,44 @@ public class RulesTests
     }
 
     [Fact]
+    public void NetworkManagerGetsPutsAndReportsNoServer()
+    {
+        H.Fresh(false);
+        var net = UnityNetworkManager.Instance;
+        var got = new List<string>();
+        net.Get("files/a.png", (err, s) => got.Add(err + " " + s.StartsWith("\uFFFDP")));
+        // 服务器地址指向测试自己的监听器，再指向没有人监听的端口
+        var baseUrl = typeof(UnityNetworkManager).GetField("serverBaseUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        var old = baseUrl.GetValue(null);
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string url = $"http://127.0.0.1:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
+        port.Stop();
+        using var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        var seen = Task.Run(() =>
+        {
+            var c = listener.GetContext();
+            var body = new MemoryStream();
+            c.Request.InputStream.CopyTo(body);
+            c.Response.Close();
+            return c.Request.HttpMethod + " " + string.Join(",", body.ToArray());
+        });
+        try
+        {
+            baseUrl.SetValue(null, url);
+            net.UploadByPut("up", new byte[] { 1, 2, 3 }, err => got.Add("put " + err));
+            listener.Stop();
+            net.Get("files/a.png", (err, s) => got.Add(err + " " + s.StartsWith("\uFFFDP")));
+        }
+        finally { baseUrl.SetValue(null, old); }
+        EngineHost.Run(0.1f);
+        Assert.Equal(new[] { "False True", "put False", "True False" }, got);
+        Assert.Equal("PUT 1,2,3", seen.Result);
+    }
+
+    [Fact]
     public void NotSubmittedQueueByUuid()
     {
         H.Fresh(false);

@@ -32,7 +32,9 @@ namespace UnityEngine.Networking
         public bool isDone, isHttpError, isNetworkError;
         public float downloadProgress => isDone ? 1 : 0;
 
+        public const string kHttpVerbPUT = "PUT";
         public UnityWebRequest(string url) { this.url = url; }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
         public static UnityWebRequest Get(Uri uri) => Get(uri.AbsoluteUri);
         public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections) =>

@@ -125,7 +125,7 @@ namespace MelriTro.Http
 
                 if (actionResult != null)
                 {
-                    actionResult(uwr.isHttpError, resultStr);
+                    actionResult(uwr.isNetworkError || uwr.isHttpError, resultStr);
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace MelriTro.Http
         IEnumerator _UploadByPut(string url, byte[] contentBytes, Action<bool> actionResult, string contentType = "application/octet-stream")
         {
             url = serverBaseUrl + url;
-            using (UnityWebRequest uwr = new UnityWebRequest(url))
+            using (UnityWebRequest uwr = new UnityWebRequest(url, UnityWebRequest.kHttpVerbPUT))
             {
                 UploadHandler uploadHandler = new UploadHandlerRaw(contentBytes);
                 uploadHandler.contentType = contentType;
