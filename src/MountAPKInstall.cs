@@ -54,7 +54,7 @@ public class MountAPKInstall : MonoBehaviour {
     }
 
     private IEnumerator InstallApk() {
-        UnityWebRequest webRequest = UnityWebRequest.Get(apkUrl);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(apkUrl);
         webRequest.SendWebRequest();
         while (true) {
             float num = webRequest.downloadProgress / 1 * 100;

@@ -1,5 +1,5 @@
 // Stand-in for the tween library (DG.Tweening): DOTween.To moves a float linearly over the
-// engine's frames, driven by a hidden runner object kept across scene loads.
+// engine's frames, driven by a hidden runner object kept across scene loads; Kill stops it.
 using System.Collections.Generic;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -16,6 +16,9 @@ namespace DG.Tweening
     {
         internal DOSetter<float> setter;
         internal float from, to, duration, elapsed;
+        internal bool killed;
+
+        public void Kill() { killed = true; }
     }
 
     public class Tweener : Tween { }
@@ -46,6 +49,7 @@ namespace DG.Tweening
         {
             foreach (var t in tweens.ToArray())
             {
+                if (t.killed) { tweens.Remove(t); continue; }
                 t.elapsed += Time.deltaTime;
                 float k = t.duration > 0 ? Mathf.Clamp01(t.elapsed / t.duration) : 1;
                 t.setter(t.from + (t.to - t.from) * k);

@@ -35,7 +35,10 @@ public class PlayTests
         Assert.Equal(("小明", token), (Txt("Canvas/Name Text"), User.getXAccessToken()));
         Do("wait 0.5");
         Assert.NotEqual(token, User.getXAccessToken());
-        Do("click Canvas/Profile Button", "wait 0.5", "click " + Profile + "Exit Button", "wait 0.5");
+        Do("click Canvas/Profile Button", "wait 0.5");
+        // 还没有练习记录：服务器的最高关卡为空
+        Assert.Equal(("0", "0分"), (Txt(Profile + "Data/Level"), Txt(Profile + "Data/Score")));
+        Do("click " + Profile + "Exit Button", "wait 0.5");
         Assert.Equal(("", true, false, ""), (Txt("Canvas/Name Text"), On("Canvas/Login Button/Wx Login Button"), User.isLogin(), User.getXAccessToken()));
         Do("toggle Canvas/Agree Toggle on", "click Canvas/Login Button/Apple Login Button", "wait 0.5");
         Assert.Equal(("AnnLee", "2"), (Txt("Canvas/Name Text"), User.getLoginType()));
@@ -182,6 +185,18 @@ public class PlayTests
         Assert.Matches("找到'[CD]4'对应的琴键", Txt("Canvas/MessageToast(Clone)/Text"));
         Assert.InRange(P.RightNumber, 3, 99);
         Assert.Equal(0, P.ErrorNumber);
+    }
+
+    [Fact]
+    public void RealPianoJudgesAHeardPitchOnce()
+    {
+        Fresh();
+        Do("click Canvas/Practice Button", "wait 1.5", "click Canvas/Play Button", "wait 1");
+        // 两帧都听到 C4：只打爆场上的一个 C4，只算一次
+        P.SingleAudioSourceStatic = 2;
+        Util.CommonParams.GetInstance().GetHasPitch().AddRange(new[] { "C4", "C4" });
+        Do("wait 0.1");
+        Assert.Equal((1, 0), (P.RightNumber, P.ErrorNumber));
     }
 
     [Fact]

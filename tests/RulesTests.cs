@@ -59,6 +59,7 @@ public class RulesTests
         H.Fresh(false);
         var net = UnityNetworkManager.Instance;
         var got = new List<string>();
+        bool posted = false;
         net.Get("files/a.png", (err, s) => got.Add(err + " " + s.StartsWith("\uFFFDP")));
         // 服务器地址指向测试自己的监听器，再指向没有人监听的端口
         var baseUrl = typeof(UnityNetworkManager).GetField("serverBaseUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
@@ -84,11 +85,13 @@ public class RulesTests
             net.UploadByPut("up", new byte[] { 1, 2, 3 }, err => got.Add("put " + err));
             listener.Stop();
             net.Get("files/a.png", (err, s) => got.Add(err + " " + s.StartsWith("\uFFFDP")));
+            net.Post("x", new() { new UnityEngine.Networking.MultipartFormDataSection("a", "1") }, (err, s) => posted = err);
         }
         finally { baseUrl.SetValue(null, old); }
         EngineHost.Run(0.1f);
         Assert.Equal(new[] { "False True", "put False", "True False" }, got);
         Assert.Equal("PUT 1,2,3", seen.Result);
+        Assert.True(posted);
     }
 
     [Fact]
@@ -163,12 +166,13 @@ public class RulesTests
         EventManager.TriggerEvent(EventType.ErrorNoteSingle, 6);
         Assert.Equal(new object[] { 5, EventType.StaveScore }, seen);
         EventManager.RemoveEventListener(EventType.StaveScore, a);
+        EventManager.TriggerEvent(EventType.StaveScore, 9);
         EventManager.RemoveEventListener(EventType.StaveScore, b);
         EventManager.AddEventListener(EventType.ClearSingle, a);
         EventManager.RemoveEventListener();
         EventManager.TriggerEvent(EventType.StaveScore, 7);
         EventManager.TriggerEvent(EventType.ClearSingle, 8);
-        Assert.Equal(2, seen.Count);
+        Assert.Equal(new object[] { 5, EventType.StaveScore, EventType.StaveScore }, seen);
     }
 
     [Fact]

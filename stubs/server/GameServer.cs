@@ -108,7 +108,7 @@ public sealed class GameServer : IDisposable
                     "member/lastTenSingleData" => !mine.Any() ? Ok(null) : Ok(Enumerable.Reverse(mine.ToList()).OrderByDescending(x => x.PlayDate).Take(10)
                         .Select(x => new { createDate = x.PlayDate.ToString("yyyy-MM-dd HH:mm:ss"), level = x.Level, rightNote = x.RightNote, errorNote = x.ErrorNote, combo = x.Combo, score = x.Score })),
                     "single/add" => AddRound(me.id),
-                    "single/getLevelAndScore" => Ok(new { maxLevel = mine.Select(x => x.Level).DefaultIfEmpty().Max(), sumScore = mine.Sum(x => x.Score), sumCount = mine.Count(), sumRightNote = mine.Sum(x => x.RightNote) }),
+                    "single/getLevelAndScore" => Ok(new { maxLevel = mine.Max(x => (int?)x.Level), sumScore = mine.Sum(x => x.Score), sumCount = mine.Count(), sumRightNote = mine.Sum(x => x.RightNote) }),
                     "single/getMaxRightByLevel" => !int.TryParse(F("level"), out int l) ? No("缺少参数level")
                         : Ok(new { maxRight = mine.Where(x => x.Level == l).Max(x => (int?)x.RightNote), level = l }),
                     "member/addFirstOpenAppLog" => Need(() => Ok(null), "deviceUniqueIdentifier"),

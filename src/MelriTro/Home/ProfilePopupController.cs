@@ -188,9 +188,8 @@ namespace MelriTro.Home
 			if (status)
 			{
 				JsonData jsonData = JsonMapper.ToObject(message);
-				// maxLevel is read without a null check, unlike the other totals. The other fields
-				// fall back to zero with their unit suffix.
-				levelAmountTextGameObject.GetComponent<Text>().text = jsonData["result"]["maxLevel"].ToString();
+				// A total the server has no value for falls back to zero with its unit suffix.
+				levelAmountTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["maxLevel"] == null) ? "0" : jsonData["result"]["maxLevel"].ToString());
 				scoreTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumScore"] == null) ? "0分" : (jsonData["result"]["sumScore"].ToString() + "分"));
 				playTimesTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumCount"] == null) ? "0" : jsonData["result"]["sumCount"].ToString());
 				noteAmountTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumRightNote"] == null) ? "0个" : (jsonData["result"]["sumRightNote"].ToString() + "个"));

@@ -208,7 +208,7 @@ namespace MelriTro.Http
             url = serverBaseUrl + url;
             using (UnityWebRequest uwr = new UnityWebRequest(url))
             {
-                DownloadHandlerAssetBundle downloadAssetBundle = new DownloadHandlerAssetBundle(uwr.url, uint.MaxValue);
+                DownloadHandlerAssetBundle downloadAssetBundle = new DownloadHandlerAssetBundle(uwr.url, 0);
                 uwr.downloadHandler = downloadAssetBundle;
                 yield return uwr.SendWebRequest();
                 AssetBundle result = null;
@@ -290,7 +290,7 @@ namespace MelriTro.Http
                 }
 
                 if (actionResult != null) {
-                    actionResult(uwr.isHttpError, resultStr);
+                    actionResult(uwr.isNetworkError || uwr.isHttpError, resultStr);
                 }
             }
         }

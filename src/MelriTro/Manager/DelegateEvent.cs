@@ -37,6 +37,14 @@ namespace MelriTro.Manager
         }
 
         /// <summary>
+        /// 是否还有绑定函数
+        /// </summary>
+        public bool HasListener()
+        {
+            return eventHandle != null;
+        }
+
+        /// <summary>
         /// 添加绑定函数
         /// </summary>
         /// <param name="addHandle"></param>

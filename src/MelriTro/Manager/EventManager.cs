@@ -40,7 +40,8 @@ namespace MelriTro.Manager
                 return;
             }
             eventTypeListeners[type].RemoveListener(listenerFunc);
-            eventTypeListeners.Remove(type);
+            if (!eventTypeListeners[type].HasListener())
+                eventTypeListeners.Remove(type);
         }
 
         /// <summary>

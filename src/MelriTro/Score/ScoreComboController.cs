@@ -28,6 +28,8 @@ namespace MelriTro.Score
         [SerializeField]
         float animationTime = 2.5f; //动画展示时间
 
+        Tweener scoreTween; //滚动分数动画
+
         public int score { get; private set; }
 
         [SerializeField]
@@ -116,7 +118,7 @@ namespace MelriTro.Score
             _commonParamsST.RightNumber++;
             _commonParamsST.ErrorComboNumber = 0;
             _commonParamsST.LevelFinalScore = (int)toScore;
-            DOTween.To(
+            scoreTween = DOTween.To(
             () =>
             {
                 return fromScore;
@@ -147,6 +149,7 @@ namespace MelriTro.Score
             _commonParamsST.ErrorNumber = 0;
             _commonParamsST.ComboNumber = 0;
             _commonParamsST.LevelFinalScore = 0;
+            if (scoreTween != null) scoreTween.Kill();
             scoreText.text = string.Concat(0);
             score = 0;
             comboCount = 0;

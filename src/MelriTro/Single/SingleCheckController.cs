@@ -258,9 +258,9 @@ namespace MelriTro.Single
                     return;
                 Transform paragraph1Trans = paragraph1.transform;
                 List<string> ns = _commonParams.GetHasPitch();
-                foreach (string s in ns)
+                foreach (string s in ns.ToArray())
                 {
-                    if (s != null)
+                    if (s != null && ns.Contains(s))
                     {
                         for (var i = 0; i < paragraph1Trans.childCount; i++)
                         {
@@ -271,6 +271,8 @@ namespace MelriTro.Single
                             if (t.name.IndexOf(s.Replace(" ", "") + "*") > -1)
                             {
                                 CheckValue(t.gameObject);
+                                // A matched pitch leaves the list, so it is not matched again.
+                                ns.RemoveAll(p => p == s);
                                 break;
                             }
                         }
