@@ -188,7 +188,7 @@ namespace MelriTro.Home
 			if (status)
 			{
 				JsonData jsonData = JsonMapper.ToObject(message);
-				// A total the server has no value for falls back to zero with its unit suffix.
+				// A total the server has no value for shows zero, with its unit suffix where it has one.
 				levelAmountTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["maxLevel"] == null) ? "0" : jsonData["result"]["maxLevel"].ToString());
 				scoreTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumScore"] == null) ? "0分" : (jsonData["result"]["sumScore"].ToString() + "分"));
 				playTimesTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumCount"] == null) ? "0" : jsonData["result"]["sumCount"].ToString());
