@@ -39,36 +39,36 @@ namespace MelriTro.Home
 			placeHolder.GetComponent<Text>().text = contentText;
 			if (yesShow)
 			{
-				YesButton.SetActive(value: true);
+				YesButton.SetActive(true);
 			}
 			else
 			{
-				YesButton.SetActive(value: false);
+				YesButton.SetActive(false);
 			}
 			if (noShow)
 			{
-				NoButton.SetActive(value: true);
+				NoButton.SetActive(true);
 			}
 			else
 			{
-				NoButton.SetActive(value: false);
+				NoButton.SetActive(false);
 			}
 			// When only one button is shown, it is moved to x = 0 to centre it.
 			if (!yesShow || !noShow)
 			{
 				if (yesShow)
 				{
-					RectTransform component = YesButton.GetComponent<RectTransform>();
-					Vector3 localPosition = component.localPosition;
+					RectTransform rectTransform = YesButton.GetComponent<RectTransform>();
+					Vector3 localPosition = rectTransform.localPosition;
 					localPosition.x = 0f;
-					component.localPosition = localPosition;
+					rectTransform.localPosition = localPosition;
 				}
 				if (noShow)
 				{
-					RectTransform component2 = NoButton.GetComponent<RectTransform>();
-					Vector3 localPosition2 = component2.localPosition;
-					localPosition2.x = 0f;
-					component2.localPosition = localPosition2;
+					RectTransform rectTransform = NoButton.GetComponent<RectTransform>();
+					Vector3 localPosition = rectTransform.localPosition;
+					localPosition.x = 0f;
+					rectTransform.localPosition = localPosition;
 				}
 			}
 		}
@@ -82,13 +82,13 @@ namespace MelriTro.Home
 			string text = inputText.text;
 			if (text == null || text.Equals(""))
 			{
-				MountConfirmPopup component = base.gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<MountConfirmPopup>();
-				base.gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<Popup>().setIsPauseBool = false;
-				component.yesShow = true;
-				component.noShow = false;
-				component.titleText = "提示";
-				component.contentText = "你好像没有写内容哦。";
-				base.gameObject.GetComponent<PopupOpener>().OpenPopup();
+				MountConfirmPopup mountConfirmPopup = gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<MountConfirmPopup>();
+				gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<Popup>().setIsPauseBool = false;
+				mountConfirmPopup.yesShow = true;
+				mountConfirmPopup.noShow = false;
+				mountConfirmPopup.titleText = "提示";
+				mountConfirmPopup.contentText = "你好像没有写内容哦。";
+				gameObject.GetComponent<PopupOpener>().OpenPopup();
 			}
 			else
 			{
@@ -101,13 +101,13 @@ namespace MelriTro.Home
 		{
 			if (status)
 			{
-				MountConfirmPopup component = base.gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<MountConfirmPopup>();
-				base.gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<Popup>().setIsPauseBool = false;
-				component.yesShow = true;
-				component.noShow = false;
-				component.titleText = "提示";
-				component.contentText = "感谢您的反馈！\n我们会认真研究你的建议。";
-				base.gameObject.GetComponent<PopupOpener>().OpenPopup();
+				MountConfirmPopup mountConfirmPopup = gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<MountConfirmPopup>();
+				gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<Popup>().setIsPauseBool = false;
+				mountConfirmPopup.yesShow = true;
+				mountConfirmPopup.noShow = false;
+				mountConfirmPopup.titleText = "提示";
+				mountConfirmPopup.contentText = "感谢您的反馈！\n我们会认真研究你的建议。";
+				gameObject.GetComponent<PopupOpener>().OpenPopup();
 			}
 			else
 			{
@@ -115,7 +115,7 @@ namespace MelriTro.Home
 			}
 			// This dialog closes after the reply whether it succeeded or failed. Only success
 			// shows a thank-you notice.
-			base.gameObject.GetComponent<Popup>().yesCloseCallBack();
+			gameObject.GetComponent<Popup>().yesCloseCallBack();
 		}
 	}
 }

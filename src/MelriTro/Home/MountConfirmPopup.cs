@@ -33,36 +33,36 @@ namespace MelriTro.Home
 			ContentText.GetComponent<Text>().text = contentText;
 			if (yesShow)
 			{
-				YesButton.SetActive(value: true);
+				YesButton.SetActive(true);
 			}
 			else
 			{
-				YesButton.SetActive(value: false);
+				YesButton.SetActive(false);
 			}
 			if (noShow)
 			{
-				NoButton.SetActive(value: true);
+				NoButton.SetActive(true);
 			}
 			else
 			{
-				NoButton.SetActive(value: false);
+				NoButton.SetActive(false);
 			}
 			// Centres the single visible button at x = 0 when the other is hidden.
 			if (!yesShow || !noShow)
 			{
 				if (yesShow)
 				{
-					RectTransform component = YesButton.GetComponent<RectTransform>();
-					Vector3 localPosition = component.localPosition;
+					RectTransform rectTransform = YesButton.GetComponent<RectTransform>();
+					Vector3 localPosition = rectTransform.localPosition;
 					localPosition.x = 0f;
-					component.localPosition = localPosition;
+					rectTransform.localPosition = localPosition;
 				}
 				if (noShow)
 				{
-					RectTransform component2 = NoButton.GetComponent<RectTransform>();
-					Vector3 localPosition2 = component2.localPosition;
-					localPosition2.x = 0f;
-					component2.localPosition = localPosition2;
+					RectTransform rectTransform = NoButton.GetComponent<RectTransform>();
+					Vector3 localPosition = rectTransform.localPosition;
+					localPosition.x = 0f;
+					rectTransform.localPosition = localPosition;
 				}
 			}
 		}
