@@ -51,9 +51,9 @@ namespace MelriTro.Bean
 						profileTop10Bean.playTime = DateTime.Parse(data[i]["createDate"].ToString()).ToString("d日HH时");
 					}
 				}
-				profileTop10Bean.level = ((data[i]["level"] == null) ? "--" : data[i]["level"].ToString());
-				profileTop10Bean.rightNote = ((data[i]["rightNote"] == null) ? "--" : (data[i]["rightNote"].ToString() + "个"));
-				profileTop10Bean.combo = ((data[i]["combo"] == null) ? "--" : data[i]["combo"].ToString());
+				profileTop10Bean.level = data[i]["level"] == null ? "--" : data[i]["level"].ToString();
+				profileTop10Bean.rightNote = data[i]["rightNote"] == null ? "--" : data[i]["rightNote"].ToString() + "个";
+				profileTop10Bean.combo = data[i]["combo"] == null ? "--" : data[i]["combo"].ToString();
 				// A missing or zero rightNote gives "0%", so the division below never sees a zero
 				// total from right notes alone.
 				if (data[i]["rightNote"] == null || data[i]["rightNote"].ToString() == "0")
@@ -66,14 +66,14 @@ namespace MelriTro.Bean
 				}
 				else
 				{
-					float num = int.Parse(data[i]["rightNote"].ToString());
-					float num2 = int.Parse(data[i]["errorNote"].ToString());
+					float rightCount = int.Parse(data[i]["rightNote"].ToString());
+					float errorCount = int.Parse(data[i]["errorNote"].ToString());
 					// Zero decimals means 7 right and 3 wrong gives "70%", and 2 right and 1 wrong
 					// gives "67%".
 					numberFormatInfo.NumberDecimalDigits = 0;
-					profileTop10Bean.rightRate = (num / (num + num2) * 100f).ToString("N", numberFormatInfo) + "%";
+					profileTop10Bean.rightRate = (rightCount / (rightCount + errorCount) * 100f).ToString("N", numberFormatInfo) + "%";
 				}
-				profileTop10Bean.score = ((data[i]["score"] == null) ? "--" : (data[i]["score"].ToString() + "分"));
+				profileTop10Bean.score = data[i]["score"] == null ? "--" : data[i]["score"].ToString() + "分";
 				arrayList.Add(profileTop10Bean);
 			}
 			return arrayList;

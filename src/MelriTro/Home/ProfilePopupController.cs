@@ -82,12 +82,12 @@ namespace MelriTro.Home
 			}
 			else
 			{
-				exitButtonGameObject.SetActive(value: false);
-				RectTransform component = checkUpdateButtonGameObject.GetComponent<RectTransform>();
-				Vector3 localPosition = component.localPosition;
+				exitButtonGameObject.SetActive(false);
+				RectTransform rectTransform = checkUpdateButtonGameObject.GetComponent<RectTransform>();
+				Vector3 localPosition = rectTransform.localPosition;
 				localPosition.x = 0f;
-				component.localPosition = localPosition;
-				scoreTextGameObject.transform.parent.gameObject.SetActive(value: false);
+				rectTransform.localPosition = localPosition;
+				scoreTextGameObject.transform.parent.gameObject.SetActive(false);
 				nickNameTextGameObject.GetComponent<Text>().text = "还没登陆哦！";
 			}
 			UserHttp userHttp = new UserHttp();
@@ -105,63 +105,61 @@ namespace MelriTro.Home
 		/// </summary>
 		public void GetSingePlayDatesTop10(bool status, string message)
 		{
-			Text component = GameObject.Find("Canvas/ProfilePopup(Clone)/Data Table/Scroll View/HandleText").GetComponent<Text>();
+			Text handleText = GameObject.Find("Canvas/ProfilePopup(Clone)/Data Table/Scroll View/HandleText").GetComponent<Text>();
 			if (!status)
 			{
-				component.enabled = true;
-				component.text = "登录后才能统计练习数据";
+				handleText.enabled = true;
+				handleText.text = "登录后才能统计练习数据";
 				return;
 			}
 			// A missing "result" key, or a JSON null, is treated as no practice data.
 			JsonData jsonData = JsonMapper.ToObject(message)["result"];
 			if (jsonData == null)
 			{
-				component.enabled = true;
-				component.text = "当前没有练习数据";
+				handleText.enabled = true;
+				handleText.text = "当前没有练习数据";
 				return;
 			}
-			component.enabled = false;
+			handleText.enabled = false;
 			ArrayList profileTop10PO = ProfileTop10Bean.GetProfileTop10PO(jsonData);
-			GameObject gameObject = GameObject.Find("Canvas/ProfilePopup(Clone)/Data Table/Scroll View/Viewport/Content");
+			GameObject content = GameObject.Find("Canvas/ProfilePopup(Clone)/Data Table/Scroll View/Viewport/Content");
 			for (int i = 0; i < profileTop10PO.Count; i++)
 			{
 				// One row is cloned per record. Cells are matched by the child names Cell0 to
 				// Cell5, so the row prefab must keep those names.
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(RowData, gameObject.transform.position, gameObject.transform.rotation);
-				gameObject2.name = "row" + (i + 1);
+				GameObject row = Instantiate(RowData, content.transform.position, content.transform.rotation);
+				row.name = "row" + (i + 1);
 				// The scale is reset after reparenting because SetParent keeps world scale, which
 				// can distort the row under a scaled canvas.
-				gameObject2.transform.SetParent(gameObject.transform);
-				gameObject2.transform.localScale = Vector3.one;
-				// ToArray copies the whole list on every pass. An indexer would give the same
-				// element.
-				ProfileTop10Bean songData = (ProfileTop10Bean)profileTop10PO.ToArray()[i];
-				Transform[] componentsInChildren = gameObject2.GetComponentsInChildren<Transform>();
-				foreach (Transform transform in componentsInChildren)
+				row.transform.SetParent(content.transform);
+				row.transform.localScale = Vector3.one;
+				ProfileTop10Bean profileTop10Bean = (ProfileTop10Bean)profileTop10PO[i];
+				Transform[] componentsInChildren = row.GetComponentsInChildren<Transform>();
+				foreach (Transform cell in componentsInChildren)
 				{
-					if (transform.name.Equals("Cell0"))
+					if (cell.name.Equals("Cell0"))
 					{
-						transform.GetComponent<Text>().text = songData.PlayTime;
+						cell.GetComponent<Text>().text = profileTop10Bean.PlayTime;
 					}
-					if (transform.name.Equals("Cell1"))
+					if (cell.name.Equals("Cell1"))
 					{
-						transform.GetComponent<Text>().text = songData.Level;
+						cell.GetComponent<Text>().text = profileTop10Bean.Level;
 					}
-					if (transform.name.Equals("Cell2"))
+					if (cell.name.Equals("Cell2"))
 					{
-						transform.GetComponent<Text>().text = songData.RightNote;
+						cell.GetComponent<Text>().text = profileTop10Bean.RightNote;
 					}
-					if (transform.name.Equals("Cell3"))
+					if (cell.name.Equals("Cell3"))
 					{
-						transform.GetComponent<Text>().text = songData.Combo;
+						cell.GetComponent<Text>().text = profileTop10Bean.Combo;
 					}
-					if (transform.name.Equals("Cell4"))
+					if (cell.name.Equals("Cell4"))
 					{
-						transform.GetComponent<Text>().text = songData.RightRate;
+						cell.GetComponent<Text>().text = profileTop10Bean.RightRate;
 					}
-					if (transform.name.Equals("Cell5"))
+					if (cell.name.Equals("Cell5"))
 					{
-						transform.GetComponent<Text>().text = songData.Score;
+						cell.GetComponent<Text>().text = profileTop10Bean.Score;
 					}
 				}
 			}
@@ -189,10 +187,10 @@ namespace MelriTro.Home
 			{
 				JsonData jsonData = JsonMapper.ToObject(message);
 				// A total the server has no value for shows zero, with its unit suffix where it has one.
-				levelAmountTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["maxLevel"] == null) ? "0" : jsonData["result"]["maxLevel"].ToString());
-				scoreTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumScore"] == null) ? "0分" : (jsonData["result"]["sumScore"].ToString() + "分"));
-				playTimesTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumCount"] == null) ? "0" : jsonData["result"]["sumCount"].ToString());
-				noteAmountTextGameObject.GetComponent<Text>().text = ((jsonData["result"]["sumRightNote"] == null) ? "0个" : (jsonData["result"]["sumRightNote"].ToString() + "个"));
+				levelAmountTextGameObject.GetComponent<Text>().text = jsonData["result"]["maxLevel"] == null ? "0" : jsonData["result"]["maxLevel"].ToString();
+				scoreTextGameObject.GetComponent<Text>().text = jsonData["result"]["sumScore"] == null ? "0分" : jsonData["result"]["sumScore"].ToString() + "分";
+				playTimesTextGameObject.GetComponent<Text>().text = jsonData["result"]["sumCount"] == null ? "0" : jsonData["result"]["sumCount"].ToString();
+				noteAmountTextGameObject.GetComponent<Text>().text = jsonData["result"]["sumRightNote"] == null ? "0个" : jsonData["result"]["sumRightNote"].ToString() + "个";
 			}
 		}
 
@@ -216,11 +214,11 @@ namespace MelriTro.Home
 		/// </summary>
 		public void isNewPopup()
 		{
-			MountConfirmPopup component = base.gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<MountConfirmPopup>();
-			component.yesShow = true;
-			component.noShow = false;
-			component.contentText = "已经是最新版本了。";
-			base.gameObject.GetComponent<PopupOpener>().OpenPopup();
+			MountConfirmPopup mountConfirmPopup = gameObject.GetComponent<PopupOpener>().popupPrefab.GetComponent<MountConfirmPopup>();
+			mountConfirmPopup.yesShow = true;
+			mountConfirmPopup.noShow = false;
+			mountConfirmPopup.contentText = "已经是最新版本了。";
+			gameObject.GetComponent<PopupOpener>().OpenPopup();
 		}
 
 		private IEnumerator setHeadImage(string imgUrl, Action<Texture2D> callback)
