@@ -99,21 +99,21 @@ namespace MelriTro.Single
         /// <summary>
         /// 验证某项值 
         /// </summary>
-        /// <param name="setpGo"></param>
-        void CheckValue(GameObject setpGo)
+        /// <param name="noteObject"></param>
+        void CheckValue(GameObject noteObject)
         {
-            // Either balloon child is expected; if neither exists smallFair stays null and the
+            // Either balloon child is expected; if neither exists bubble stays null and the
             // next line throws.
-            Transform smallFair = setpGo.transform.Find("HighBubbleST(Clone)");//获取红色气球
-            if (smallFair == null)
+            Transform bubble = noteObject.transform.Find("HighBubbleST(Clone)");//获取红色气球
+            if (bubble == null)
             {
-                smallFair = setpGo.transform.Find("LowBubbleST(Clone)");//获取蓝色气球
+                bubble = noteObject.transform.Find("LowBubbleST(Clone)");//获取蓝色气球
             }
 
 
             // Converts the balloon's world position into the space of the note's parent so the
             // burst lands over it, lifted 100 units.
-            Vector3 particlePosition = setpGo.transform.parent.InverseTransformPoint(smallFair.position);
+            Vector3 particlePosition = noteObject.transform.parent.InverseTransformPoint(bubble.position);
 
             //刷小图标
             GameObject particle = Instantiate(Resources.Load("Prefabs/Destroy Particle System")) as GameObject;
@@ -126,25 +126,25 @@ namespace MelriTro.Single
 
             string valueName = "";
             //突出显示当前音符
-            string ssName = setpGo.name.Split('*')[0];
+            string noteName = noteObject.name.Split('*')[0];
 
-            if (ssName.IndexOf('#') > -1 || ssName.IndexOf('$') > -1)
+            if (noteName.IndexOf('#') > -1 || noteName.IndexOf('$') > -1)
             {
-                if (ssName.IndexOf('#') > -1)
+                if (noteName.IndexOf('#') > -1)
                 {
                     valueName = "升 ";
-                    valueName += solFaNameList[optionBoxIndex][Regex.Replace(ssName.Replace("#", ""), @"\d", "")];
+                    valueName += solFaNameList[optionBoxIndex][Regex.Replace(noteName.Replace("#", ""), @"\d", "")];
                 }
-                else if (ssName.IndexOf('$') > -1)
+                else if (noteName.IndexOf('$') > -1)
                 {
                     valueName = "降 ";
-                    valueName += solFaNameList[optionBoxIndex][Regex.Replace(ssName.Replace("$", ""), @"\d", "")];
+                    valueName += solFaNameList[optionBoxIndex][Regex.Replace(noteName.Replace("$", ""), @"\d", "")];
                 }
             }
             else
             {
                 //音符样式
-                valueName = solFaNameList[optionBoxIndex][Regex.Replace(ssName, @"\d", "")];
+                valueName = solFaNameList[optionBoxIndex][Regex.Replace(noteName, @"\d", "")];
             }
             solFaName.GetComponent<Text>().text = valueName;
             Animator solFaNameAnimator = solFaName.GetComponent<Animator>();
@@ -155,8 +155,8 @@ namespace MelriTro.Single
 
             GetComponent<AudioSource>().Play(); //播放打爆各项值的声音
 
-            // Destroy takes effect at end of frame, so setpGo.name is still readable further down.
-            Destroy(setpGo);
+            // Destroy takes effect at end of frame, so noteObject.name is still readable further down.
+            Destroy(noteObject);
             //触发各项值被打爆事件
 
             EventManager.TriggerEvent(MelriTro.Manager.EventType.RightNoteSingle, null);
@@ -206,7 +206,7 @@ namespace MelriTro.Single
             //记录最后打爆的音符
             if (_commonParamsST.AddShow > 0)
             {
-                _commonParamsST.DestroyNoteLast = setpGo.name;
+                _commonParamsST.DestroyNoteLast = noteObject.name;
                 _commonParamsST.AddShow--;
             }
         }
@@ -297,7 +297,7 @@ namespace MelriTro.Single
         {
             CacheUserParameter.Instance.setSingleShowNoteType(0);
             optionBoxIndex = 0;
-            initKBOjbectScript();
+            initKBObjectScript();
             if (GameObject.Find("Canvas/Top Bar/Option Box/Option1").GetComponent<Toggle>().isOn)
             {
                 UmengManager.Event("single", "选择音名");
@@ -308,7 +308,7 @@ namespace MelriTro.Single
         {
             CacheUserParameter.Instance.setSingleShowNoteType(1);
             optionBoxIndex = 1;
-            initKBOjbectScript();
+            initKBObjectScript();
             if (GameObject.Find("Canvas/Top Bar/Option Box/Option2").GetComponent<Toggle>().isOn)
             {
                 UmengManager.Event("single", "选择唱名");
@@ -319,14 +319,14 @@ namespace MelriTro.Single
         {
             CacheUserParameter.Instance.setSingleShowNoteType(2);
             optionBoxIndex = 2;
-            initKBOjbectScript();
+            initKBObjectScript();
             if (GameObject.Find("Canvas/Top Bar/Option Box/Option3").GetComponent<Toggle>().isOn)
             {
                 UmengManager.Event("single", "选择简谱");
             }
         }
 
-        private void initKBOjbectScript()
+        private void initKBObjectScript()
         {
             GameObject.Find("Canvas/KBObject").GetComponent<KBInit7>().updateKBShowText();
         }
