@@ -36,7 +36,7 @@ namespace MelriTro.Single
 
         protected ScoreViewSingle scoreNoteView;
         public Text timeAmountText; //显示时间
-        protected List<MelriTro.DrawSymbol.Measure> scoreList;
+        protected List<Measure> scoreList;
         protected GameObject parentObject;
         protected List<float> screenSize;
         protected int countDown;
@@ -135,11 +135,11 @@ namespace MelriTro.Single
             // freeStep has one entry per level, so a level above its length has no content.
             if (CacheUserParameter.Instance.getSingleCurrentLevel() > _commonParamsST.freeStep.Length)
             {
-                MelriTro.Home.MountConfirmPopup contorller = GetComponent<PopupOpener>().confirmPrefab.GetComponent<MelriTro.Home.MountConfirmPopup>();
-                contorller.yesShow = true;
-                contorller.noShow = false;
-                contorller.titleText = "提示";
-                contorller.contentText = "当前已经是最后一关了\n更多音符我们正在开发中。";
+                MelriTro.Home.MountConfirmPopup mountConfirmPopup = GetComponent<PopupOpener>().confirmPrefab.GetComponent<MelriTro.Home.MountConfirmPopup>();
+                mountConfirmPopup.yesShow = true;
+                mountConfirmPopup.noShow = false;
+                mountConfirmPopup.titleText = "提示";
+                mountConfirmPopup.contentText = "当前已经是最后一关了\n更多音符我们正在开发中。";
                 GetComponent<PopupOpener>().OpenComfirmPopup();
                 CacheUserParameter.Instance.setSingleCurrentLevel(CacheUserParameter.Instance.getSingleCurrentLevel() - 1);
                 return true;
