@@ -16,8 +16,8 @@ namespace MelriTro.Single
         private int toastNumber = 3; //出现多少次错误按键后再进行按键提示，防止和其他提示信息冲突
         private string toastNoteValue = ""; //需要提示的音符
 
-        protected MelriTro.DrawSymbol.Rest restDeepCopy;
-        protected MelriTro.DrawSymbol.Note halfDeepCopy;
+        protected Rest restDeepCopy;
+        protected Note halfDeepCopy;
 
         public GameObject historyHighestStars; //历史最高星星
 
@@ -79,8 +79,8 @@ namespace MelriTro.Single
             base.DrawScore();
             // Templates: measure 0, staff 0 holds a note and staff 1 a rest. Every drawn note
             // copies these, so the XML must keep that layout.
-            halfDeepCopy = (MelriTro.DrawSymbol.Note)scoreList[0].GetMeasureSymbolList()[0][0][0].Clone();
-            restDeepCopy = (MelriTro.DrawSymbol.Rest)scoreList[0].GetMeasureSymbolList()[0][1][0].Clone();
+            halfDeepCopy = (Note)scoreList[0].GetMeasureSymbolList()[0][0][0].Clone();
+            restDeepCopy = (Rest)scoreList[0].GetMeasureSymbolList()[0][1][0].Clone();
         }
 
         public void CloseKBToast()
@@ -89,13 +89,13 @@ namespace MelriTro.Single
             _commonParamsST.ToastShakeTimes = 3;
 
             Debug.Log("重置所有钢琴黑白按键初始状态");
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < _commonParamsST.WhiteKBNames.Length; i++)
             {
-                GameObject.Find("Canvas/KBObject/" + _commonParamsST.WhiteKBNames[i]).GetComponent<Image>().sprite = (Sprite)Resources.Load("Image/keyboard-white1@2x", typeof(Sprite)) as Sprite;
+                GameObject.Find("Canvas/KBObject/" + _commonParamsST.WhiteKBNames[i]).GetComponent<Image>().sprite = (Sprite)Resources.Load("Image/keyboard-white1@2x", typeof(Sprite));
 
-                if (i < 5)
+                if (i < _commonParamsST.BlackKBNames.Length)
                 {
-                    GameObject.Find("Canvas/KBObject/" + _commonParamsST.BlackKBNames[i]).GetComponent<Image>().sprite = (Sprite)Resources.Load("Image/keyboard-black1@2x", typeof(Sprite)) as Sprite;
+                    GameObject.Find("Canvas/KBObject/" + _commonParamsST.BlackKBNames[i]).GetComponent<Image>().sprite = (Sprite)Resources.Load("Image/keyboard-black1@2x", typeof(Sprite));
                     // IsShowKBToast is forced to false after the loop, so a hint can appear again.
                     _commonParamsST.IsShowKBToast = true;
                 }
@@ -145,11 +145,11 @@ namespace MelriTro.Single
                     Image image = GameObject.Find("Canvas/KBObject/" + value).GetComponent<Image>();
                     if (value.IndexOf("#") > -1)
                     {
-                        image.sprite = (Sprite)Resources.Load("Image/keyboard-black3@2x", typeof(Sprite)) as Sprite;
+                        image.sprite = (Sprite)Resources.Load("Image/keyboard-black3@2x", typeof(Sprite));
                     }
                     else
                     {
-                        image.sprite = (Sprite)Resources.Load("Image/keyboard-white3@2x", typeof(Sprite)) as Sprite;
+                        image.sprite = (Sprite)Resources.Load("Image/keyboard-white3@2x", typeof(Sprite));
                     }
 
                     _commonParamsST.IsShowKBToast = true;
@@ -217,8 +217,8 @@ namespace MelriTro.Single
                     }
                     else
                     {
-                        singleHandler.add(singleBean, delegate (bool bo, string message) {
-                            if (!bo)
+                        singleHandler.add(singleBean, delegate (bool status, string message) {
+                            if (!status)
                             {
                                 CacheDataSingle.Instance.addNotSubmitList(singleBean);
                             }
@@ -257,8 +257,6 @@ namespace MelriTro.Single
                 return;
             }
 
-            Transform parentTra = GameObject.Find("Paragraph1").transform;
-
             //记载当前关卡的各项音符的权重
             int[] freeStepWeight = (int[])_commonParamsST.freeStepWeight.Clone();
 
@@ -272,16 +270,16 @@ namespace MelriTro.Single
                     string[] destroyLastSpArray = _commonParamsST.DestroyNoteLast.Split('*');
                     foreach (string s in destroyLastSpArray)
                     {
-                        int indexs = System.Array.IndexOf(_commonParamsST.freeStep, s);
-                        if (indexs > -1)
+                        int index = System.Array.IndexOf(_commonParamsST.freeStep, s);
+                        if (index > -1)
                         {
-                            freeStepWeight[indexs] = 0;
+                            freeStepWeight[index] = 0;
                         }
                     }
                 }
             }
 
-            int noteIndex = MelriTro.Util.RandomScript.RandomByWeight(freeStepWeight);
+            int noteIndex = RandomScript.RandomByWeight(freeStepWeight);
             // -1 means every weight was zero, so nothing is drawn this time.
             if (noteIndex == -1)
             {
@@ -293,7 +291,7 @@ namespace MelriTro.Single
             toastNoteValue = value;
 
             Measure measure = scoreList[0];
-            Note halfNote = (MelriTro.DrawSymbol.Note)MelriTro.Util.TransExpV2.DeepCopy(halfDeepCopy);
+            Note halfNote = (Note)TransExpV2.DeepCopy(halfDeepCopy);
             // The note string is step, optional '#' or '$', then a single octave digit, for
             // example "F#4".
             halfNote.SetOctave(value.Substring(value.Length - 1, 1));
@@ -342,8 +340,6 @@ namespace MelriTro.Single
         /// <returns></returns>
         private Note SetShift(Note note, string _standardStep, string _standardOctave)
         {
-            ParamsGetter _paramsGetter = ParamsGetter.GetInstance();
-
             // The shift is the step distance from the reference times the pixel gap per step.
             // Example: E4 against B4 is 24 - 28 = -4 steps, so the shift is -4 times the gap.
             int shift = -(GetDigitizedPitch(_standardStep, _standardOctave) - GetDigitizedPitch(note.GetStep(), note.GetOctave())) * _paramsGetter.GetPitchPositionDiff();
