@@ -20,23 +20,23 @@ namespace MelriTro.Single
         {
             // HasPitch is recorded even when no paragraph is found.
             CommonParamsSingle.GetInstance().HasPitch = pitchString;
-            GameObject paragram = GameObject.Find("Paragraph1");
+            GameObject paragraph = GameObject.Find("Paragraph1");
 
-            if (!paragram)
+            if (!paragraph)
             {
                 return;
             }
 
-            var paragraphChildren = paragram.transform;
-            var hasAudio = true;
+            var paragraphChildren = paragraph.transform;
+            var noClip = true;
             var pickAudioName = "";
             // Every child is scanned, so the last matching child decides the clip.
             for (int i = 0; i < paragraphChildren.childCount; i++)
             {
                 var item = paragraphChildren.GetChild(i);
                 // Digits are stripped so a child matches on pitch name whatever its octave.
-                var str = System.Text.RegularExpressions.Regex.Replace(item.name, @"\d", "");
-                if (str.IndexOf(pitchString + "*") > -1)
+                var pitchName = System.Text.RegularExpressions.Regex.Replace(item.name, @"\d", "");
+                if (pitchName.IndexOf(pitchString + "*") > -1)
                 {
                     // The clip name comes from the unstripped name; the first part without '$',
                     // "B#", "E#" or "C#8" is used.
@@ -49,15 +49,15 @@ namespace MelriTro.Single
                             t.IndexOf("C#8") <= -1)
                         {
                             pickAudioName = "Audio/88/" + t;
-                            hasAudio = false;
+                            noClip = false;
                             break;
                         }
                     }
                 }
             }
 
-            // hasAudio stays true only when no child matched, so the miss sound plays.
-            if (hasAudio)
+            // No clip was picked, so the miss sound plays.
+            if (noClip)
             {
                 pickAudioName = "Audio/single-miss";
             }
