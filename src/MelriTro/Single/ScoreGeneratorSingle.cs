@@ -24,7 +24,7 @@ namespace MelriTro.Single
         public List<Measure> Generate(List<Measure> measureList)
         {
 
-            List<Measure> coppyMeasureList = new List<Measure>();
+            List<Measure> copyMeasureList = new List<Measure>();
             for (int i = 0; i < measureList.Count; i++)
             {
                 for (int j = 0; j < measureList[i].GetMeasureSymbolList().Count; j++)
@@ -49,10 +49,10 @@ namespace MelriTro.Single
 
                     // Do not change the clef!
                     temp.SetHead(measureList[0].GetHead()[0], measureList[0].GetHead()[1]);
-                    coppyMeasureList.Add(temp);
+                    copyMeasureList.Add(temp);
                 }
             }
-            return coppyMeasureList;
+            return copyMeasureList;
         }
 
     }

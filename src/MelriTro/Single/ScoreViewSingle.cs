@@ -166,10 +166,10 @@ namespace MelriTro.Single
             return objName;
         }
 
-        private GameObject DrawMeasure(string objName2, GameObject paragraphObject, int iValue)
+        private GameObject DrawMeasure(string objName, GameObject paragraphObject, int iValue)
         {
             Vector3 newChildGameObjectPosition = new Vector3();
-            GameObject measureObject = new GameObject(objName2);
+            GameObject measureObject = new GameObject(objName);
             // Unity throws if this tag is not defined in the project's tag list.
             measureObject.tag = "PlayNoteSingeOne";
             Transform childTransform = measureObject.transform;
@@ -182,7 +182,7 @@ namespace MelriTro.Single
             RectTransform rectTransform = measureObject.AddComponent<RectTransform>();
             rectTransform.anchorMax = new Vector2(0.5f, 1);
             rectTransform.anchorMin = new Vector2(0.5f, 1);
-            measureObject.transform.localPosition = new Vector3(newChildGameObjectPosition.x, newChildGameObjectPosition.y, newChildGameObjectPosition.z);
+            measureObject.transform.localPosition = newChildGameObjectPosition;
             measureObject.AddComponent(typeof(NoteMoveSingle));
             // A gravity scale of 0 leaves NoteMoveSingle as the only thing moving the note
             // downward.
