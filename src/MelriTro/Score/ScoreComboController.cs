@@ -150,7 +150,7 @@ namespace MelriTro.Score
             _commonParamsST.ComboNumber = 0;
             _commonParamsST.LevelFinalScore = 0;
             if (scoreTween != null) scoreTween.Kill();
-            scoreText.text = string.Concat(0);
+            scoreText.text = "0";
             score = 0;
             comboCount = 0;
             comboImg.gameObject.SetActive(false);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MelriTro.CacheData;
-using MelriTro.Single;
 
 namespace MelriTro.Single
 {
