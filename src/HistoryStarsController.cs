@@ -14,15 +14,15 @@ public class HistoryStarsController : MonoBehaviour {
     public GameObject historyText;
 
     void Start() {
-        setHistoryStart();
+        setHistoryStars();
     }
 
-    public void setHistoryStartInvoke() {
-        CancelInvoke("setHistoryStart");
-        Invoke("setHistoryStart", 0.5f);
+    public void setHistoryStarsInvoke() {
+        CancelInvoke("setHistoryStars");
+        Invoke("setHistoryStars", 0.5f);
     }
 
-    private void setHistoryStart() {
+    private void setHistoryStars() {
         star1.GetComponent<Animator>().SetBool("toGrey", true);
         star2.GetComponent<Animator>().SetBool("toGrey", true);
         star3.GetComponent<Animator>().SetBool("toGrey", true);

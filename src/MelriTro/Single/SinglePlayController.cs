@@ -26,7 +26,7 @@ namespace MelriTro.Single
         /// </summary>
         public void StartButton()
         {
-            historyHighestStars.GetComponent<HistoryStarsController>().setHistoryStartInvoke();
+            historyHighestStars.GetComponent<HistoryStarsController>().setHistoryStarsInvoke();
 
             //添加弹出提示
             if (CacheDataOther.Instance.getRealPianoToast() == 0 && CacheUserParameter.Instance.getSingleCurrentLevel() >= 2)
