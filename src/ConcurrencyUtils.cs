@@ -4,18 +4,17 @@ public class ConcurrencyUtils {
     public static int nextPow2(int x) {
         if (x < 1)
         {
-            throw new System.ArgumentException("x must be greater or equal 1");
+            throw new ArgumentException("x must be greater or equal 1");
         }
         if ((x & (x - 1)) == 0)
         {
             return x;
         }
-        x |= (int)((uint)x >> 1);
-        x |= (int)((uint)x >> 2);
-        x |= (int)((uint)x >> 4);
-        x |= (int)((uint)x >> 8);
-        x |= (int)((uint)x >> 16);
-        x |= x;
+        x |= x >>> 1;
+        x |= x >>> 2;
+        x |= x >>> 4;
+        x |= x >>> 8;
+        x |= x >>> 16;
         return x + 1;
     }
 

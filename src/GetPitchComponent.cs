@@ -1,4 +1,3 @@
-using System.Net.WebSockets;
 using MelriTro;
 using MelriTro.Home;
 using MelriTro.Single;
@@ -53,7 +52,7 @@ public class GetPitchComponent : MonoBehaviour {
             AndroidJavaClass up = new AndroidJavaClass ( "com.unity3d.player.UnityPlayer" );
             ob = up.GetStatic<AndroidJavaObject> ( "currentActivity" );
             ob.Call("audioRecordStart",SampleRate);//开启录音
-            WVFFT = new WvnewFFT((float)SampleRate, 1024);
+            WVFFT = new WvnewFFT(SampleRate, 1024);
         }
         else {
             MountConfirmPopup mountConfirmPopup = GetComponent<PopupOpener>().confirmPrefab.GetComponent<MountConfirmPopup>();

@@ -57,9 +57,9 @@ public class MountAPKInstall : MonoBehaviour {
         using UnityWebRequest webRequest = UnityWebRequest.Get(apkUrl);
         webRequest.SendWebRequest();
         while (true) {
-            float num = webRequest.downloadProgress / 1 * 100;
-            updateSlider.value = num;
-            progressText.GetComponent<Text>().text = Convert.ToInt32(num).ToString() + "%";
+            float progress = webRequest.downloadProgress * 100;
+            updateSlider.value = progress;
+            progressText.GetComponent<Text>().text = Convert.ToInt32(progress).ToString() + "%";
             if (webRequest.isDone) break;
             yield return 1;
         }

@@ -1,7 +1,6 @@
 using MelriTro;
 using MelriTro.Single;
 using UnityEngine;
-using Task = System.Threading.Tasks.Task;
 
 public class NoteCollisionSingle : MonoBehaviour {
     private CommonParamsSingle _commonParamsST = CommonParamsSingle.GetInstance();
