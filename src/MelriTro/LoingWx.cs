@@ -77,10 +77,9 @@ namespace MelriTro
             string headUrl = CacheDataUser.Instance.getHeadImgUrl();
             StartCoroutine(setHeadImage(headUrl, tex =>
             {
-                Texture2D oldTexture = tex;
                 // The sprite covers the whole texture with a centred pivot; a 132x132 avatar gives
                 // Rect(0, 0, 132, 132) and pivot (0.5, 0.5).
-                Sprite spr = Sprite.Create(oldTexture, new Rect(0, 0, oldTexture.width, oldTexture.height), new Vector2(0.5f, 0.5f));
+                Sprite spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 avatar.GetComponent<Image>().sprite = spr;
             }));
         }

@@ -62,12 +62,12 @@ namespace MelriTro.CacheData
 		/// </summary>
 		public int getSingleCurrentLevel()
 		{
-			int num = PlayerPrefs.GetInt("singleCurrentLevel" + CacheDataUser.Instance.getId(), 1);
-			if (num <= 0)
+			int currentLevel = PlayerPrefs.GetInt("singleCurrentLevel" + CacheDataUser.Instance.getId(), 1);
+			if (currentLevel <= 0)
 			{
 				return 1;
 			}
-			return num;
+			return currentLevel;
 		}
 
 		public void setSingleMaxLevel(int singleMaxLevel)
