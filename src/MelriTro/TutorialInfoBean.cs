@@ -70,8 +70,6 @@ namespace MelriTro
                 showType = bean.showType;
                 maskType = bean.maskType;
                 startEvent = bean.startEvent;
-                clickSize = bean.clickSize;
-                clickEvent = bean.clickEvent;
                 nextID = bean.nextID;
                 remark = bean.remark;
             }
