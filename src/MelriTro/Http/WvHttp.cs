@@ -7,22 +7,22 @@ namespace MelriTro.Http{
    public class WvHttp{
        public Action<bool,string> wvCallBack(Action<bool,string> actionResult){
            if(actionResult==null)return null;
-           return  (status2,message2)=>{
+           return  (isError,message)=>{
                bool status = true;
-               string returnMessage = message2;
-               if(status2){
+               string returnMessage = message;
+               if(isError){
 				   status = false;
-				   if(message2.IndexOf("Token失效，请重新登录") > -1){
+				   if(message.IndexOf("Token失效，请重新登录") > -1){
 				   		CacheDataUser.Instance.setXAccessToken("");
 				   }
                }else{
                    try{
-                       JsonData jsonData = JsonMapper.ToObject(message2);
+                       JsonData jsonData = JsonMapper.ToObject(message);
                        if(!(bool)jsonData["success"]){
 					       status = false;
 					       returnMessage = jsonData["message"]+"";
                        }
-                   }catch(System.Exception e){
+                   }catch(Exception e){
 				       status = false;
 				       Debug.LogError(e);
                    }
