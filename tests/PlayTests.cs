@@ -8,7 +8,7 @@ using static MelriTro.Tests.H;
 
 namespace MelriTro.Tests;
 
-/// <summary>Each job played as a player would, through the start's scenes and typed commands, against the server stand-in.</summary>
+/// <summary>Each feature played as a player would, through the start's scenes and typed commands, against the server stand-in.</summary>
 public class PlayTests
 {
     const string Apk = "Canvas/MountAPKInstall(Clone)", Profile = "Canvas/ProfilePopup(Clone)/";

@@ -14,7 +14,7 @@ using EventType = MelriTro.Manager.EventType;
 
 namespace MelriTro.Tests;
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that the features rest on.</summary>
 public class RulesTests
 {
     [Fact]
