@@ -41,15 +41,15 @@ namespace MelriTro.Single
                     measureLength -= 80;
 
                     //Create a new object and add it to list as a new element
-                    Measure temp = (Measure)TransExpV2.DeepCopy(measureList[i]); // a new copy of measure temp measureList[i]
+                    Measure measureCopy = (Measure)TransExpV2.DeepCopy(measureList[i]); // a new copy of measureList[i]
                     // The deep copy's symbol list is replaced, so the copy holds only voice j.
-                    temp.SetMeasureSymbolList(new List<List<List<Symbol>>>());
-                    temp.GetMeasureSymbolList().Add(measureList[i].GetMeasureSymbolList()[j]);
-                    temp.SetMeasureLength(measureLength);
+                    measureCopy.SetMeasureSymbolList(new List<List<List<Symbol>>>());
+                    measureCopy.GetMeasureSymbolList().Add(measureList[i].GetMeasureSymbolList()[j]);
+                    measureCopy.SetMeasureLength(measureLength);
 
                     // Do not change the clef!
-                    temp.SetHead(measureList[0].GetHead()[0], measureList[0].GetHead()[1]);
-                    copyMeasureList.Add(temp);
+                    measureCopy.SetHead(measureList[0].GetHead()[0], measureList[0].GetHead()[1]);
+                    copyMeasureList.Add(measureCopy);
                 }
             }
             return copyMeasureList;
