@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace MelriTro.Tests;
 
 /// <summary>The engine from a clean state, one server for the run (its URL is read once), the start's scenes and commands.</summary>
-static class H
+static class Host
 {
     static readonly string Files = Directory.CreateTempSubdirectory().FullName;
     public static readonly GameServer Server = Boot();

@@ -4,7 +4,7 @@ using MelriTro.Single;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static MelriTro.Tests.H;
+using static MelriTro.Tests.Host;
 
 namespace MelriTro.Tests;
 

@@ -34,7 +34,7 @@ public class RulesTests
     [Fact]
     public void WvCallBackSuccessFailureAndExpiredToken()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var got = new List<string>();
         var cb = new WvHttp().wvCallBack((ok, m) => got.Add(ok + " " + m));
         CacheDataUser.Instance.setXAccessToken("stale");
@@ -56,7 +56,7 @@ public class RulesTests
     [Fact]
     public void NetworkManagerGetsPutsAndReportsNoServer()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var net = UnityNetworkManager.Instance;
         var got = new List<string>();
         bool posted = false;
@@ -97,7 +97,7 @@ public class RulesTests
     [Fact]
     public void NotSubmittedQueueByUuid()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var q = CacheDataSingle.Instance;
         q.removeNotSubmitList(new SingleBean());
         SingleBean a = new() { Level = "2", Score = "70", RightNote = 7, ErrorNote = 3, PlayType = 1, PlayDate = new DateTime(2024, 1, 2, 3, 4, 5) }, b = new() { Level = "3" };
@@ -113,7 +113,7 @@ public class RulesTests
     [Fact]
     public void SettingsArePerMemberAndLevelIsClamped()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var p = CacheUserParameter.Instance;
         void As(string id) => CacheDataUser.Instance.setUser(new UserInfoBean { Id = id, NickName = "", OpenId = "", HeadImgUrl = "", AppleUserId = "" });
         (int, int, int, int) Read() => (p.getSingleSpeed(), p.getSingleCurrentLevel(), p.getSingleShowNoteType(), p.getSingleAmount());
@@ -136,7 +136,7 @@ public class RulesTests
     [Fact]
     public void SaveDataRoundTripAndClear()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var s = SaveDataManager.Instance;
         s.Load();
         s.Set("name", "x");
@@ -157,7 +157,7 @@ public class RulesTests
     [Fact]
     public void EventsReachListenersUntilRemoved()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var seen = new List<object>();
         DelegateEvent.EventHandler a = d => seen.Add(d.data), b = d => seen.Add(d.type);
         EventManager.AddEventListener(EventType.StaveScore, a);
@@ -178,7 +178,7 @@ public class RulesTests
     [Fact]
     public void ComboScoreRowsAsScoreComboControllerReadsThem()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var p = CommonParamsSingle.GetInstance();
         var rule = p.singleSceneComboScoreRule;
         Assert.Equal(8, rule.GetLength(0));
@@ -233,7 +233,7 @@ public class RulesTests
     [InlineData("G", "", "4", 0, "G4*")]
     public void NoteObjectNames(string step, string accidental, string octave, int staff, string name)
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         CommonParams.GetInstance().SetPrefabSymbol((GameObject)Resources.Load("Prefabs/SymbolPrefab"));
         CommonParams.GetInstance().SetPrefabLine((GameObject)Resources.Load("Prefabs/LinePrefab"));
         var v = new List<List<Symbol>> { new() { new Rest(0.5f) }, new() { new Rest(0.5f) } };
@@ -265,7 +265,7 @@ public class RulesTests
     public void PitchOfSynthesizedTones(double hz, double overtone, bool sharps, string name)
     {
         // overtone: 第二泛音相对基音的强度（钢琴音常见），不能听成高八度
-        float pitch = new WvnewFFT(44100, 1024).getPitch(H.Tone(hz, 1024).Zip(H.Tone(2 * hz, 1024), (a, b) => a + (float)overtone * b).ToArray()).getPitch();
+        float pitch = new WvnewFFT(44100, 1024).getPitch(Host.Tone(hz, 1024).Zip(Host.Tone(2 * hz, 1024), (a, b) => a + (float)overtone * b).ToArray()).getPitch();
         if (name == null)
         {
             Assert.Equal(-1, pitch);
@@ -306,7 +306,7 @@ public class RulesTests
     [Fact]
     public void TutorialStepsChainThroughTheTable()
     {
-        H.Fresh(false);
+        Host.Fresh(false);
         var ids = new List<int>();
         for (int id = (int)TutorialTID.TEXT_WELCOME_FIRST; id != 0; id = new TutorialInfoBean(id, null).nextID) ids.Add(id);
         Assert.Equal(Enum.GetValues<TutorialTID>().Cast<int>().Where(i => i > 0), ids);
