@@ -33,12 +33,12 @@ public sealed class GameServer : IDisposable
         var rounds = new List<Round>();
         byte[] apkBytes = apk == null ? Encoding.UTF8.GetBytes("apk " + version + "\n") : File.ReadAllBytes(apk);
         var json = new JsonSerializerOptions { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-        var b = WebApplication.CreateSlimBuilder();
-        b.Logging.ClearProviders();
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.Logging.ClearProviders();
         // 不接管进程的 Ctrl+C/SIGTERM（在测试或游戏进程里运行时）
-        b.Services.AddSingleton<IHostLifetime, NoLifetime>();
-        b.WebHost.UseUrls("http://127.0.0.1:" + port);
-        var app = b.Build();
+        builder.Services.AddSingleton<IHostLifetime, NoLifetime>();
+        builder.WebHost.UseUrls("http://127.0.0.1:" + port);
+        var app = builder.Build();
         app.Run(async ctx =>
         {
             string p = ctx.Request.Path.Value;
@@ -50,17 +50,17 @@ public sealed class GameServer : IDisposable
             IFormCollection form = null;
             // 空的或不是表单的请求体当作没有参数
             try { form = await ctx.Request.ReadFormAsync(); } catch (Exception) { }
-            string F(string k) { string v = form?[k].ToString(); return v == "" ? null : v; }
+            string Param(string k) { string v = form?[k].ToString(); return v == "" ? null : v; }
             object Ok(object r) => new { success = true, message = "", result = r };
             object No(string m) => new { success = false, message = m, result = (object)null };
             // 缺少必填参数时返回其名
-            string Miss(params string[] k) => k.FirstOrDefault(x => F(x) == null);
+            string Miss(params string[] k) => k.FirstOrDefault(x => Param(x) == null);
             object Need(Func<object> f, params string[] k) => Miss(k) is string m ? No("缺少参数" + m) : f();
             object AddRound(string member) => Need(() =>
             {
-                if (!int.TryParse(F("level"), out int l) | !int.TryParse(F("score"), out int s) | !int.TryParse(F("combo"), out int c)
-                    | !int.TryParse(F("rightNote"), out int r) | !int.TryParse(F("errorNote"), out int e)
-                    | !DateTime.TryParseExact(F("playDate"), "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, 0, out DateTime d))
+                if (!int.TryParse(Param("level"), out int l) | !int.TryParse(Param("score"), out int s) | !int.TryParse(Param("combo"), out int c)
+                    | !int.TryParse(Param("rightNote"), out int r) | !int.TryParse(Param("errorNote"), out int e)
+                    | !DateTime.TryParseExact(Param("playDate"), "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, 0, out DateTime d))
                     return No("参数格式错误");
                 rounds.Add(new Round(member, l, s, c, r, e, d));
                 return Ok(null);
@@ -82,22 +82,22 @@ public sealed class GameServer : IDisposable
                 {
                     "member/registerWx" => Need(() =>
                     {
-                        var m = members.Find(x => x.openId == F("openId"));
-                        if (m == null) members.Add(m = new Member { id = members.Count + 1 + "", openId = F("openId") });
-                        m.nickName = F("nickName") ?? m.nickName;
-                        m.headImgUrl = F("headImgUrl") ?? m.headImgUrl;
+                        var m = members.Find(x => x.openId == Param("openId"));
+                        if (m == null) members.Add(m = new Member { id = members.Count + 1 + "", openId = Param("openId") });
+                        m.nickName = Param("nickName") ?? m.nickName;
+                        m.headImgUrl = Param("headImgUrl") ?? m.headImgUrl;
                         return Ok(new { m.openId });
                     }, "wechatOnlyCode", "openId"),
                     "member/registerApple" => Need(() =>
                     {
-                        var m = members.Find(x => x.appleUserId == F("appleUserId"));
-                        if (m == null) members.Add(m = new Member { id = members.Count + 1 + "", appleUserId = F("appleUserId") });
-                        m.nickName = F("nickName") ?? m.nickName;
+                        var m = members.Find(x => x.appleUserId == Param("appleUserId"));
+                        if (m == null) members.Add(m = new Member { id = members.Count + 1 + "", appleUserId = Param("appleUserId") });
+                        m.nickName = Param("nickName") ?? m.nickName;
                         return Ok(new { m.appleUserId });
                     }, "appleUserId", "identityToken", "authorizationCode"),
                     "member/loginOAuth" => Need(() =>
                     {
-                        var m = members.Find(x => (F("loginType") == "1" ? x.openId : F("loginType") == "2" ? x.appleUserId : null) == F("oauthId"));
+                        var m = members.Find(x => (Param("loginType") == "1" ? x.openId : Param("loginType") == "2" ? x.appleUserId : null) == Param("oauthId"));
                         if (m == null) return No("用户不存在，请先注册");
                         string t = Guid.NewGuid().ToString("N");
                         tokens[t] = m;
@@ -109,7 +109,7 @@ public sealed class GameServer : IDisposable
                         .Select(x => new { createDate = x.PlayDate.ToString("yyyy-MM-dd HH:mm:ss"), level = x.Level, rightNote = x.RightNote, errorNote = x.ErrorNote, combo = x.Combo, score = x.Score })),
                     "single/add" => AddRound(me.id),
                     "single/getLevelAndScore" => Ok(new { maxLevel = mine.Max(x => (int?)x.Level), sumScore = mine.Sum(x => x.Score), sumCount = mine.Count(), sumRightNote = mine.Sum(x => x.RightNote) }),
-                    "single/getMaxRightByLevel" => !int.TryParse(F("level"), out int l) ? No("缺少参数level")
+                    "single/getMaxRightByLevel" => !int.TryParse(Param("level"), out int l) ? No("缺少参数level")
                         : Ok(new { maxRight = mine.Where(x => x.Level == l).Max(x => (int?)x.RightNote), level = l }),
                     "member/addFirstOpenAppLog" => Need(() => Ok(null), "deviceUniqueIdentifier"),
                     "single/addSingleNoSign" => AddRound(null),
