@@ -214,7 +214,7 @@ public class RulesTests
         Assert.Equal((n, n, n), (r.GetLength(0), p.freeStepWeight.Length, p.freeStep.Distinct().Count()));
         for (int l = 1; l <= n; l++)
         {
-            p.restfreeStepWeight(l);
+            p.resetFreeStepWeight(l);
             Assert.Equal(Enumerable.Range(0, n).Select(i => i < l), p.freeStepWeight.Select(w => w > 0));
             Assert.Equal((l, r[l - 1, 1]), (r[l - 1, 0], p.LevelPlayTime));
             Assert.True(0 < p.StarNumber1 && p.StarNumber1 < p.StarNumber2 && p.StarNumber2 < p.StarNumber3, "level " + l);

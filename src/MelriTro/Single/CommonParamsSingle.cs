@@ -93,7 +93,7 @@ namespace MelriTro.Single
         /// <summary>
         /// 本关及之前各关的音符权重相同，其余为0；并读取本关时长和星级
         /// </summary>
-        public void restfreeStepWeight(int level)
+        public void resetFreeStepWeight(int level)
         {
             for (int i = 0; i < freeStepWeight.Length; i++)
             {

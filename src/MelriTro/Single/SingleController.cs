@@ -214,7 +214,7 @@ namespace MelriTro.Single
             movesAmountText.GetComponent<Text>().text = CacheUserParameter.Instance.getSingleCurrentLevel().ToString();
 
             //记载当前关卡的各项音符的权重
-            _commonParamsST.restfreeStepWeight(CacheUserParameter.Instance.getSingleCurrentLevel());
+            _commonParamsST.resetFreeStepWeight(CacheUserParameter.Instance.getSingleCurrentLevel());
 
             progressBarColorAnimation.GetComponent<Image>().fillAmount = 0f;
 
