@@ -34,7 +34,7 @@ namespace MelriTro.Single
                     {
                         // Only staff 0 of voice j adds to the length. The product's text must be a
                         // whole number, because int.Parse rejects a fractional string.
-                        measureLength += int.Parse((measureList[i].GetMeasureSymbolList()[j][0][k].GetDuration() * _paramsGetter.GetUnifiedLenght()).ToString());
+                        measureLength += int.Parse((measureList[i].GetMeasureSymbolList()[j][0][k].GetDuration() * _paramsGetter.GetUnifiedLength()).ToString());
                     }
 
                     // set the measure length without barline

@@ -29,7 +29,7 @@ namespace MelriTro.Single{
 			songCloseAnimation.gameObject.SetActive(true);
         }
 
-        private void closeButtionMoveUp(){
+        private void closeButtonMoveUp(){
 			songCloseAnimation.gameObject.SetActive(false);
         }
         
@@ -87,7 +87,7 @@ namespace MelriTro.Single{
         public void unLoadClass(){
 			animator.SetInteger("isSongTraining",2);
 			songCloseAnimation.SetInteger("isSongTraining",1);
-			this.Invoke("closeButtionMoveUp",2);
+			this.Invoke("closeButtonMoveUp",2);
 			var sc = GetComponent<SinglePlayController>();   
 			sc.enabled = true;  
 			sc.StartButton();   

@@ -28,7 +28,7 @@ namespace MelriTro.Util
         /// <summary>
         /// 全音符的长度，最短音符占20，所以时值乘以它总是整数（四分音符80）
         /// </summary>
-        public int GetUnifiedLenght()
+        public int GetUnifiedLength()
         {
             return unit * 20;
         }
